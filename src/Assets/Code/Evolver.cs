@@ -67,7 +67,7 @@ public class Evolver : MonoBehaviour
     public void SpawnBeing(int generation)
     {
         SetBeing(generation);
-        GetGenLayer(generation);
+        gameObject.layer = GetGenLayer(generation);
         StartCoroutine(Move());
         StartCoroutine(Produce());
     }
