@@ -9,12 +9,8 @@ public class GameStatusTests
     [Fact]
     public void SpriteIndexFollowsTheStrongestStats()
     {
-        Engine.Reset();
-        GameStatus gameStatus = new GameObject("GameStatus").AddComponent<GameStatus>();
-        Engine.Set(gameStatus, "generationStats", new GameStatus.array[8]);
-        Engine.Set(gameStatus, "genSpriteIndex", new int[8]);
-        Engine.Load();
-        Engine.Frame();
+        Game.Build();
+        GameStatus gameStatus = Object.FindObjectOfType<GameStatus>();
 
         float[][] stats = { new float[] { 0, 0, 0 }, new float[] { 3, 1, 0 }, new float[] { 0, 2, 0 }, new float[] { 1, 0, 3 },
             new float[] { 2, 2, 1 }, new float[] { 0, 1, 2 }, new float[] { 2, 0, 1 }, new float[] { 2, 1, 1 } };
