@@ -70,12 +70,12 @@ namespace UnityEngine
         public static void Frame()
         {
             frame++;
-            SendMouseEvents();
             foreach (MonoBehaviour b in Live().Where(b => !b.started))
             {
                 b.started = true;
                 Send(b, "Start");
             }
+            SendMouseEvents();
             foreach (MonoBehaviour b in Live().Where(b => b.started))
             {
                 Send(b, "Update");
