@@ -145,6 +145,25 @@ public class JobTests
     }
 
     [Fact]
+    public void MergingTwoBeingsOfOneGeneration()
+    {
+        Hatch(2);
+        Evolver[] beings = All<Evolver>();
+        Merge(beings[0], beings[1]);
+        Assert.Equal(1, Assert.Single(All<Evolver>()).GetGen());
+        Assert.True(Named("UpgradeCanvas").activeSelf);
+        Game.Command("press UpgradeStrength");
+
+        Hatch(2);
+        beings = All<Evolver>().Where(b => b.GetGen() == 0).ToArray();
+        Merge(beings[0], beings[1]);
+        Assert.False(Named("UpgradeCanvas").activeSelf);
+        Assert.Equal(2, All<Evolver>().Count(b => b.GetGen() == 1));
+        Assert.Equal("Gen1_1", beings[0].GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal(4, beings[0].GetProducePower());
+    }
+
+    [Fact]
     public void ChoosingAStatMakesTheNewGeneration()
     {
         Hatch(2);
