@@ -1,9 +1,9 @@
 using UnityEngine;
 
 [System.Serializable]
-public class GameData : MonoBehaviour
+public class GameData
 {
-    GameStatus gameStatus;
+    [System.NonSerialized] GameStatus gameStatus;
 
     float highestGeneration;
     public array[] generationStats = new array[11];
@@ -11,21 +11,22 @@ public class GameData : MonoBehaviour
 
     public GameData(GameStatus game)
     {
-        gameStatus = FindObjectOfType<GameStatus>();
+        gameStatus = game;
         highestGeneration = gameStatus.getHighestGen();
 
         for(int i=0; i <= highestGeneration; i++)
         {
             generationSpriteIndex[i] = gameStatus.getGenSpriteIndex(i);
+            generationStats[i] = new array();
 
             for(int n=0; n < 3; n++)
             {
-                gameStatus = FindObjectOfType<GameStatus>();
                 generationStats[i].stat[n] = gameStatus.GetGenStat(i, n);
             }
         }
     }
 
+    [System.Serializable]
     public class array
     {
         public float[] stat= new float[3];

@@ -5,12 +5,15 @@ using UnityEngine.UI;
 using Xunit;
 using static System.FormattableString;
 
-// One test a job of the game, each played through the scene that the start builds, with the player's commands.
-public class JobTests
+// The scene is global, as in Unity: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// One test a job of the game, and of the rules they rest on, each played through the scene that the start builds.
+public class GameTests
 {
-    public JobTests()
+    public GameTests()
     {
-        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+        File.Delete(Application.persistentDataPath + "/GameData.dk");
         Game.Build();
     }
 
@@ -81,6 +84,23 @@ public class JobTests
         while (All<GameStatus>()[0].GetCurrency() <= 100)
         {
             Click(being);
+        }
+    }
+
+    [Fact]
+    public void SpriteIndexFollowsTheStrongestStats()
+    {
+        GameStatus gameStatus = Object.FindObjectOfType<GameStatus>();
+        float[][] stats = { new float[] { 0, 0, 0 }, new float[] { 3, 1, 0 }, new float[] { 0, 2, 0 }, new float[] { 1, 0, 3 },
+            new float[] { 2, 2, 1 }, new float[] { 0, 1, 2 }, new float[] { 2, 0, 1 }, new float[] { 2, 1, 1 } };
+        int[] expected = { 0, 1, 3, 5, 2, 4, 6, 0 };
+        for (int gen = 0; gen < stats.Length; gen++)
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                gameStatus.SetGenStat(gen, i, stats[gen][i]);
+            }
+            Assert.Equal(expected[gen], gameStatus.getGenSpriteIndex(gen));
         }
     }
 
@@ -247,5 +267,16 @@ public class JobTests
         Assert.Equal("4", TextOf("GenInfoPanel1.strengthValue"));
         Assert.Equal("0.25/s", TextOf("GenInfoPanel1.speedValue"));
         Assert.Equal("10% 1x", TextOf("GenInfoPanel1.luckValue"));
+    }
+
+    [Fact]
+    public void EscapeSavesAndQuits()
+    {
+        Grow(1);
+        Game.Command("key Escape");
+        Assert.True(Engine.quit);
+        GameData data = SaveSystem.LoadGame();
+        Assert.Equal(new[] { 1f, 0f, 0f }, data.generationStats[1].stat);
+        Assert.Null(data.generationStats[2]);
     }
 }
