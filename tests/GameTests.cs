@@ -279,4 +279,18 @@ public class GameTests
         Assert.Equal(new[] { 1f, 0f, 0f }, data.generationStats[1].stat);
         Assert.Null(data.generationStats[2]);
     }
+
+    [Fact]
+    public void ASavedGameIsLoadedAtStart()
+    {
+        Grow(1);
+        Game.Command("key Escape");
+        Game.Build();
+        Assert.Equal("1 > 2", TextOf("StrengthValue"));
+        Assert.Equal("0 > 1", TextOf("SpeedValue"));
+        Evolver being = Grow(1);
+        Assert.False(Named("UpgradeCanvas").activeSelf);
+        Assert.Equal("Gen1_1", being.GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal(4, being.GetProducePower());
+    }
 }

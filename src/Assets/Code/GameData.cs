@@ -26,6 +26,23 @@ public class GameData
         }
     }
 
+    public void LoadData(GameStatus game)
+    {
+        game.setHighestGen(Mathf.RoundToInt(highestGeneration));
+
+        for(int i=0; i <= highestGeneration; i++)
+        {
+            game.setGenSpriteIndex(i, generationSpriteIndex[i]);
+
+            for(int n=0; n < 3; n++)
+            {
+                game.SetGenStat(i, n, generationStats[i].stat[n]);
+            }
+        }
+
+        game.UpdateAllText();
+    }
+
     [System.Serializable]
     public class array
     {

@@ -44,6 +44,11 @@ public class GameStatus : MonoBehaviour
         }
     }
 
+    public void setGenSpriteIndex(int gen, int index)
+    {
+        genSpriteIndex[gen] = index;
+    }
+
     public void setHighestGen(int gen)
     {
         Debug.Log("Setting new highest generation to " + gen);

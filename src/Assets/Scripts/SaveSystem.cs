@@ -9,7 +9,11 @@ public class SaveSystem : MonoBehaviour
 {
     void Start()
     {
-        LoadGame();
+        GameData data = LoadGame();
+        if (data != null)
+        {
+            data.LoadData(FindObjectOfType<GameStatus>());
+        }
     }
 
     public static void SaveData(GameStatus status)
