@@ -253,6 +253,15 @@ public class GameTests
     {
         Game.Command("press ToggleUpgrades");
         Game.Command("press ToggleGenInfo");
+        Game.Command("wait 0.05");
+        Game.Command("press ToggleUpgrades");
+        Game.Command("press ToggleGenInfo");
+        Game.Command("wait 1");
+        Assert.Equal(-10, Named("UpgradesPanel").transform.position.y);
+        Assert.Equal(10, Named("GenInfo").transform.position.y);
+
+        Game.Command("press ToggleUpgrades");
+        Game.Command("press ToggleGenInfo");
         Game.Command("wait 1");
         Assert.Equal(new Vector3(0, 0, 0), Named("UpgradesPanel").transform.position);
         Assert.Equal(new Vector3(0, 0, 0), Named("GenInfo").transform.position);

@@ -18,6 +18,7 @@ public class UpgradesUI : MonoBehaviour
 
     public void ToggleUpgrades()
     {
+        StopAllCoroutines();
         StartCoroutine(ToggleMenu());
     }
 
