@@ -292,11 +292,20 @@ public class GameTests
     [Fact]
     public void ASavedGameIsLoadedAtStart()
     {
-        Grow(1);
+        Evolver grown = Grow(1);
+        EarnOver100(grown);
+        Game.Command("press UpgradeSpawnSpeed");
+        EarnOver100(grown);
+        Game.Command("press UpgradeGenSpeed");
+        string currency = TextOf("Currency");
         Game.Command("key Escape");
         Game.Build();
+        Assert.Equal(currency, TextOf("Currency"));
+        Assert.Equal("10000", TextOf("StrengthCost"));
+        Assert.Equal("7.5s > 7s", TextOf("SpawnDetail"));
+        Assert.Equal("1000", TextOf("SpawnUpgradeCost"));
         Assert.Equal("1 > 2", TextOf("StrengthValue"));
-        Assert.Equal("0 > 1", TextOf("SpeedValue"));
+        Assert.Equal("1 > 2", TextOf("SpeedValue"));
         Evolver being = Grow(1);
         Assert.False(Named("UpgradeCanvas").activeSelf);
         Assert.Equal("Gen1_1", being.GetComponent<SpriteRenderer>().sprite.name);

@@ -54,6 +54,24 @@ public class BeingSpawner : MonoBehaviour
         existingDeployers--;
     }
 
+    public float GetSpawnTime()
+    {
+        return spawnTime;
+    }
+
+    public float GetSpawnTimeUpgradeCost()
+    {
+        return spawnTimeUpgradeCost;
+    }
+
+    public void SetSpawnSpeed(float time, float cost)
+    {
+        spawnTime = time;
+        spawnTimeUpgradeCost = cost;
+        spawnDetailText.text = spawnTime.ToString() + "s > " + (spawnTime - .5f).ToString() + "s";
+        spawnUpgradeText.text = spawnTimeUpgradeCost.ToString();
+    }
+
     public void UpgradeSpawnSpeed()
     {
         if(gameStatus.GetCurrency() > spawnTimeUpgradeCost && spawnTime > 0)

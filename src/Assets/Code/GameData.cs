@@ -8,11 +8,20 @@ public class GameData
     float highestGeneration;
     public array[] generationStats = new array[11];
     int[] generationSpriteIndex = new int[11];
+    double currency;
+    float statUpgradeCost;
+    float spawnTime;
+    float spawnTimeUpgradeCost;
 
     public GameData(GameStatus game)
     {
         gameStatus = game;
         highestGeneration = gameStatus.getHighestGen();
+        currency = gameStatus.GetCurrency();
+        statUpgradeCost = gameStatus.GetStatUpgradeCost();
+        BeingSpawner spawner = Object.FindObjectOfType<BeingSpawner>();
+        spawnTime = spawner.GetSpawnTime();
+        spawnTimeUpgradeCost = spawner.GetSpawnTimeUpgradeCost();
 
         for(int i=0; i <= highestGeneration; i++)
         {
@@ -29,6 +38,9 @@ public class GameData
     public void LoadData(GameStatus game)
     {
         game.setHighestGen(Mathf.RoundToInt(highestGeneration));
+        game.ChangeCurrency(1, currency);
+        game.SetStatUpgradeCost(statUpgradeCost);
+        Object.FindObjectOfType<BeingSpawner>().SetSpawnSpeed(spawnTime, spawnTimeUpgradeCost);
 
         for(int i=0; i <= highestGeneration; i++)
         {

@@ -155,6 +155,16 @@ public class GameStatus : MonoBehaviour
         return currency;
     }
 
+    public float GetStatUpgradeCost()
+    {
+        return statUpgradeCostText;
+    }
+
+    public void SetStatUpgradeCost(float cost)
+    {
+        statUpgradeCostText = cost;
+    }
+
     public void UpgradeGenStrength()
     {
         if (currency > statUpgradeCostText)
