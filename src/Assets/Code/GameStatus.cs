@@ -18,7 +18,7 @@ public class GameStatus : MonoBehaviour
     [SerializeField] private Text speedCostText;
     [SerializeField] private Text luckValueText;
     [SerializeField] private Text luckCostText;
-    float statUpgradeCostText = 100f;
+    float statUpgradeCost = 100f;
 
     [System.Serializable]
     public class array
@@ -157,21 +157,21 @@ public class GameStatus : MonoBehaviour
 
     public float GetStatUpgradeCost()
     {
-        return statUpgradeCostText;
+        return statUpgradeCost;
     }
 
     public void SetStatUpgradeCost(float cost)
     {
-        statUpgradeCostText = cost;
+        statUpgradeCost = cost;
     }
 
     public void UpgradeGenStrength()
     {
-        if (currency > statUpgradeCostText)
+        if (currency > statUpgradeCost)
         {
-            ChangeCurrency(-1, statUpgradeCostText);
+            ChangeCurrency(-1, statUpgradeCost);
             SetGenStat(highestGeneration, 0, GetGenStat(highestGeneration, 0) + 1);
-            statUpgradeCostText *= 100;
+            statUpgradeCost *= 100;
             UpdateAllText();
         }
     }
@@ -179,7 +179,7 @@ public class GameStatus : MonoBehaviour
     void UpdateStrengthText()
     {
         strengthValueText.text = GetGenStat(highestGeneration, 0).ToString() + " > " + (GetGenStat(highestGeneration, 0)+1).ToString();      
-        strengthCostText.text = statUpgradeCostText.ToString();
+        strengthCostText.text = statUpgradeCost.ToString();
         Debug.Log("Updating being of the highest evolution");
         UpdateHighestGenBeings();
     }
@@ -187,11 +187,11 @@ public class GameStatus : MonoBehaviour
 
     public void UpgradeGenSpeed()
     {
-        if (currency > statUpgradeCostText)
+        if (currency > statUpgradeCost)
         {
-            ChangeCurrency(-1, statUpgradeCostText);
+            ChangeCurrency(-1, statUpgradeCost);
             SetGenStat(highestGeneration, 1, GetGenStat(highestGeneration, 1) + 1);
-            statUpgradeCostText *= 100;
+            statUpgradeCost *= 100;
             UpdateAllText();
         }
     }
@@ -199,17 +199,17 @@ public class GameStatus : MonoBehaviour
     void UpdateSpeedText()
     {
         speedValueText.text = GetGenStat(highestGeneration, 1).ToString() + " > " + (GetGenStat(highestGeneration, 1) + 1).ToString();
-        speedCostText.text = statUpgradeCostText.ToString();
+        speedCostText.text = statUpgradeCost.ToString();
         UpdateHighestGenBeings();
     }
 
     public void UpgradeGenLuck()
     {
-        if (currency > statUpgradeCostText)
+        if (currency > statUpgradeCost)
         {
-            ChangeCurrency(-1,statUpgradeCostText);
+            ChangeCurrency(-1,statUpgradeCost);
             SetGenStat(highestGeneration, 2, GetGenStat(highestGeneration, 2) + 1);
-            statUpgradeCostText *= 100;
+            statUpgradeCost *= 100;
             UpdateAllText();
         }
     }
@@ -217,7 +217,7 @@ public class GameStatus : MonoBehaviour
     void UpdateLuckText()
     {
         luckValueText.text = GetGenStat(highestGeneration, 2).ToString() + " > " + (GetGenStat(highestGeneration, 2) + 1).ToString();
-        luckCostText.text = statUpgradeCostText.ToString();
+        luckCostText.text = statUpgradeCost.ToString();
         UpdateHighestGenBeings();
     }
 
