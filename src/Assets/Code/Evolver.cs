@@ -351,7 +351,7 @@ public class Evolver : MonoBehaviour
     {
         return produceIntervalTime;
     }
-    public float GetProduceExtrChance()
+    public float GetProduceExtraChance()
     {
         return produceExtraChance;
     }
