@@ -13,7 +13,7 @@ public class UpgradesUI : MonoBehaviour
 
         yPosition[0] = -10;
         yPosition[1] = 0;
-        transform.position = new Vector2(0, -10);
+        transform.position = new Vector2(0, yPosition[0]);
     }
 
     public void ToggleUpgrades()
